@@ -1,0 +1,6 @@
+/// <summary>
+/// 环境
+/// </summary>
+public class Environment : Node
+{
+}
