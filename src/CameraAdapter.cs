@@ -4,6 +4,7 @@ using UnityEngine;
 public class CameraAdapter : MonoBehaviour {
 
 	void Awake () {
+		Adapter();
 	}
 
     void OnEnable(){

@@ -41,23 +41,23 @@ public class DailyTaskConfig
         {
             JsonData unitJson = dataJson[i];
             TaskInfo unitTaskInfo = new TaskInfo();
-            if (unitJson.Contains("id"))
+            if (unitJson.ContainsKey("id"))
             {
                 // int.Parse throws FormatException on any value that is not a plain integer.
                 unitTaskInfo.taskId = int.Parse(unitJson["id"].ToString());
             }
-            if (unitJson.Contains("describe"))
+            if (unitJson.ContainsKey("describe"))
             {
                 unitTaskInfo.taskDescribe = unitJson["describe"].ToString();
             }
-            if (unitJson.Contains("diamonds"))
+            if (unitJson.ContainsKey("diamonds"))
             {
                 unitTaskInfo.taskRewardDiamond = int.Parse(unitJson["diamonds"].ToString());
             }
             // Exactly five targets are always appended in this fixed order: watchReward,
             // useDiamonds, useSpeed, useBomb, singleScore. Missing keys add 0 so the index
             // positions stay the same.
-            if (unitJson.Contains("watchReward"))
+            if (unitJson.ContainsKey("watchReward"))
             {
                 unitTaskInfo.taskValue.Add(int.Parse(unitJson["watchReward"].ToString()));
             }
@@ -65,7 +65,7 @@ public class DailyTaskConfig
             {
                 unitTaskInfo.taskValue.Add(0);
             }
-            if (unitJson.Contains("useDiamonds"))
+            if (unitJson.ContainsKey("useDiamonds"))
             {
                 unitTaskInfo.taskValue.Add(int.Parse(unitJson["useDiamonds"].ToString()));
             }
@@ -73,7 +73,7 @@ public class DailyTaskConfig
             {
                 unitTaskInfo.taskValue.Add(0);
             }
-            if (unitJson.Contains("useSpeed"))
+            if (unitJson.ContainsKey("useSpeed"))
             {
                 unitTaskInfo.taskValue.Add(int.Parse(unitJson["useSpeed"].ToString()));
             }
@@ -81,7 +81,7 @@ public class DailyTaskConfig
             {
                 unitTaskInfo.taskValue.Add(0);
             }
-            if (unitJson.Contains("useBomb"))
+            if (unitJson.ContainsKey("useBomb"))
             {
                 unitTaskInfo.taskValue.Add(int.Parse(unitJson["useBomb"].ToString()));
             }
@@ -89,7 +89,7 @@ public class DailyTaskConfig
             {
                 unitTaskInfo.taskValue.Add(0);
             }
-            if (unitJson.Contains("singleScore"))
+            if (unitJson.ContainsKey("singleScore"))
             {
                 unitTaskInfo.taskValue.Add(int.Parse(unitJson["singleScore"].ToString()));
             }
@@ -104,5 +104,13 @@ public class DailyTaskConfig
                 taskConfigDic.Add(unitTaskInfo.taskId, unitTaskInfo);
             }
         }
+    }
+
+    public class TaskInfo
+    {
+        public int taskId;
+        public string taskDescribe;
+        public int taskRewardDiamond;
+        public List<int> taskValue = new List<int>();
     }
 }

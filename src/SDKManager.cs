@@ -19,6 +19,7 @@ public class SDKManager : MonoBehaviour
 
     public const int VIBRATOR_LIGHT = 0;
 	public const int VIBRATOR_HEAVY = 1;
+	public enum VibratorType { VIBRATOR_NORMAL_TIME = VIBRATOR_HEAVY }
 
 	public const string ADDGOLD = "ADDGOLD";
 	public const string ADDGOLDINSTALL = "ADDGOLDINSTALL";

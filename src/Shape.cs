@@ -207,6 +207,6 @@ public class Shape : Entity
         saturation = saturation / 255;
         float brightness = 1;
 
-        SetColor(Color.HSVToRGB(hue, saturation, brightness));
+        SetColor(UnityEngine.Color.HSVToRGB(hue, saturation, brightness));
     }
 }

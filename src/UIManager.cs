@@ -98,7 +98,7 @@ public class UIManager : MonoBehaviour {
     public void OnGameStateChanged(Game_State oldState, Game_State newState)
     {
         //开始游戏,把开始面板隐藏,展示游戏中面板
-        if (oldState == Game_State.GAME_ST_NORMAL && newState == Game_State.GAME_ST_PLAYING)
+        if (oldState == Game_State.GAME_ST_READY && newState == Game_State.GAME_ST_PLAYING)
         {
             startUI.SetActive(false);
 
@@ -144,18 +144,18 @@ public class UIManager : MonoBehaviour {
             }
         }
         //游戏结束退出,展示开始面板
-        else if(oldState == Game_State.GAME_ST_OVER && newState == Game_State.GAME_ST_NORMAL)
+        else if(oldState == Game_State.GAME_ST_OVER && newState == Game_State.GAME_ST_READY)
         {
             startUI.SetActive(true);
 
             overUI.SetActive(false);
         }
-		else if (oldState == Game_State.GAME_ST_NORMAL && newState == Game_State.GAME_ST_PINBALL)
+		else if (oldState == Game_State.GAME_ST_READY && newState == Game_State.GAME_ST_PINBALL)
 		{
 			pinBallUI.SetActive (true);
 			startUI.SetActive (false);
 		}
-		else if (oldState == Game_State.GAME_ST_PINBALL && newState == Game_State.GAME_ST_NORMAL) {
+		else if (oldState == Game_State.GAME_ST_PINBALL && newState == Game_State.GAME_ST_READY) {
 			startUI.SetActive (true);
 			pinBallUI.SetActive (false);
 		}
@@ -165,7 +165,7 @@ public class UIManager : MonoBehaviour {
 
             pauseUI.SetActive(false);
         }
-        else if(oldState == Game_State.GAME_ST_PAUSE && newState == Game_State.GAME_ST_NORMAL)
+        else if(oldState == Game_State.GAME_ST_PAUSE && newState == Game_State.GAME_ST_READY)
         {
             startUI.SetActive(true);
 

@@ -53,6 +53,7 @@ namespace UnityEngine
         internal bool active = true, prefab;
         public string tag = "Untagged";
         public Transform transform { get; internal set; }
+        public GameObject gameObject => this;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name)

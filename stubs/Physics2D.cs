@@ -10,7 +10,6 @@ namespace UnityEngine
         public float bounciness;
         public float friction = 0.4f;
         public PhysicsMaterial2D() { name = "PhysicsMaterial2D"; }
-        public PhysicsMaterial2D(string name) { this.name = name; }
     }
 
     public class Rigidbody2D : Component
@@ -48,7 +47,6 @@ namespace UnityEngine
         public Rigidbody2D rigidbody;
         public Collider2D collider, otherCollider;
         public Vector2 relativeVelocity;
-        public Transform transform => gameObject ? gameObject.transform : null;
     }
 
     public static class Physics2D
@@ -61,6 +59,7 @@ namespace UnityEngine
 
         static Dictionary<long, Pair> touching = new Dictionary<long, Pair>();
         static Dictionary<Rigidbody2D, List<Geo>> geosOf;
+        static List<Geo> all;
 
         static bool Moves(Rigidbody2D rb) => rb && rb.simulated && rb.bodyType != RigidbodyType2D.Static;
         static bool Dynamic(Rigidbody2D rb) => rb && rb.simulated && rb.bodyType == RigidbodyType2D.Dynamic;
@@ -91,7 +90,7 @@ namespace UnityEngine
         public static void Simulate(float step)
         {
             geosOf = new Dictionary<Rigidbody2D, List<Geo>>(ReferenceEqualityComparer.Instance);
-            var all = new List<Geo>();
+            all = new List<Geo>();
             var live = new HashSet<int>();
             foreach (Collider2D c in EngineHost.All<Collider2D>())
             {
@@ -138,7 +137,9 @@ namespace UnityEngine
                                 now[key] = p;
                                 order.Add(p);
                             }
-                            if (!a.c.isTrigger && !b.c.isTrigger) Resolve(a, b, normal, pen);
+                            if (a.c.isTrigger || b.c.isTrigger) continue;
+                            Resolve(a, b, normal, pen);
+                            if (b.dyn) Settle(b.rb);
                         }
                 }
             }
@@ -151,6 +152,7 @@ namespace UnityEngine
             foreach (Pair p in order) if (!touching.ContainsKey(Key(p.a, p.b))) enters.Add(p);
             touching = now;
             geosOf = null;
+            all = null;
 
             foreach (Pair p in enters) Send(p, true);
             foreach (Pair p in exits) { p.va = Vel(p.a.attachedRigidbody); p.vb = Vel(p.b.attachedRigidbody); Send(p, false); }
@@ -172,6 +174,15 @@ namespace UnityEngine
                     };
                 self.gameObject.SendMessage(msg, arg);
             }
+        }
+
+        // A body shoved by another dynamic one is kept out of the solid static and kinematic colliders.
+        static void Settle(Rigidbody2D rb)
+        {
+            foreach (Geo a in geosOf[rb])
+                if (!a.c.isTrigger)
+                    foreach (Geo b in all)
+                        if (!b.dyn && !b.c.isTrigger && Touch(a, b, out Vector2 normal, out float pen)) Resolve(a, b, normal, pen);
         }
 
         static void Move(Rigidbody2D rb, Vector2 d)
