@@ -42,6 +42,8 @@ public class BallManager : MonoBehaviour
     // One ball resting at the launch point for the next shot; one already waiting is reused.
     public void Create()
     {
+        // The opening row of a round: the starting balls bought or chosen since count from here.
+        if (ShapeManager.Instance.index == 1) ResetCounter();
         if (ballsPool.Count() > 0) return;
         Node ball = ballsPool.Create();
         ball.SetScale(1);

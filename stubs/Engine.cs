@@ -333,6 +333,7 @@ namespace UnityEngine
             Time.Reset();
             fixedTime = 0;
             Input.Reset();
+            EventSystems.EventSystem.current.pointerOverUI = false;
             PlayerPrefs.Save();
         }
 
