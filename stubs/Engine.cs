@@ -473,7 +473,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                    if (f.IsNotSerialized || f.IsInitOnly) continue;
+                    if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly) continue;
                     object v = f.GetValue(from);
                     if (TryCopy(f.FieldType, v, map, out object nv)) f.SetValue(to, nv);
                 }
