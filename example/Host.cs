@@ -25,6 +25,12 @@ public static class Host
         return t ? t.gameObject : null;
     }
 
+    static bool OnCanvas(Transform t)
+    {
+        for (; t; t = t.parent) if (UIManager.Instance && t == UIManager.Instance.transform) return true;
+        return false;
+    }
+
     static GameObject Cover(GameObject panel)
     {
         var panels = Panels();
@@ -117,6 +123,8 @@ public static class Host
         string type = name.Substring(0, dot), method = name.Substring(dot + 1);
         MonoBehaviour script = EngineHost.All<MonoBehaviour>().FirstOrDefault(s => s.GetType().Name == type);
         if (!script) return Refuse(type + ": not on screen");
+        // Buttons and the game's own UI only; the host's "no video" answer is the one callback a user may send.
+        if (!OnCanvas(script.transform) && name != "SDKManager.M2U_RewardNotReady") return Refuse(name + ": not a button");
         MethodInfo m = script.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(x => x.Name == method &&
             (x.GetParameters().Length == args.Length || x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType == typeof(string)));
         if (m == null) return Refuse(name + ": no such handler taking " + args.Length + " argument(s)");
