@@ -72,7 +72,6 @@ namespace UnityEngine
             active = value;
             EngineHost.Sync(this);
         }
-        public bool CompareTag(string t) => tag == t;
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
@@ -96,7 +95,6 @@ namespace UnityEngine
         }
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
         public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
-        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
         public void SendMessage(string methodName, object value = null) => EngineHost.Send(this, methodName, value);
         public static GameObject Find(string name) => EngineHost.objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy && !g.prefab);
     }
@@ -108,7 +106,6 @@ namespace UnityEngine
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public new string name { get => gameObject.name; set => gameObject.name = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public void SendMessage(string methodName, object value = null) => gameObject.SendMessage(methodName, value);
     }
 
@@ -120,7 +117,6 @@ namespace UnityEngine
             get => isEnabled;
             set { if (isEnabled == value) return; isEnabled = value; if (gameObject != null) EngineHost.Sync(gameObject); }
         }
-        public bool isActiveAndEnabled => isEnabled && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -128,12 +124,10 @@ namespace UnityEngine
         internal bool awoken, onEnabled, started;
         public Coroutine StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
         public void Invoke(string methodName, float time) => EngineHost.After(time, this, () => EngineHost.Call(this, methodName, null));
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class Coroutine { internal IEnumerator routine; internal MonoBehaviour owner; internal float wakeAt; }
-    public class YieldInstruction { }
-    public class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
+    public class WaitForSeconds { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
 
     public class Transform : Component, IEnumerable
     {
@@ -186,8 +180,6 @@ namespace UnityEngine
             }
             if (gameObject != null) EngineHost.Sync(gameObject);
         }
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public Transform Find(string path)
         {
             Transform t = this;
@@ -226,16 +218,13 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static int frameCount { get; internal set; }
-        internal static void Reset() { scale = 1; fixedDeltaTime = 0.02f; deltaTime = unscaledDeltaTime = time = unscaledTime = 0; frameCount = 0; }
+        internal static void Reset() { scale = 1; fixedDeltaTime = 0.02f; deltaTime = unscaledDeltaTime = time = 0; frameCount = 0; }
     }
 
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine(message);
-        public static void LogError(object message) => Console.WriteLine("Error: " + message);
         public static void LogException(Exception e) { EngineHost.exceptions++; Console.WriteLine("Exception: " + e); }
     }
 
@@ -288,7 +277,6 @@ namespace UnityEngine
             Time.frameCount++;
             Time.unscaledDeltaTime = FrameTime;
             Time.deltaTime = FrameTime * Time.timeScale;
-            Time.unscaledTime += FrameTime;
             Time.time += Time.deltaTime;
             foreach (Action a in posted.ToList()) { posted.Remove(a); Guard(a); }
             foreach (MonoBehaviour mb in Live())

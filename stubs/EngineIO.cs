@@ -106,15 +106,9 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key, int defaultValue = 0) => Data.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) =>
-            Data.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Data.TryGetValue(key, out string v) ? v : defaultValue;
         public static void SetInt(string key, int value) => Data[key] = value.ToString();
-        public static void SetFloat(string key, float value) => Data[key] = value.ToString("R", System.Globalization.CultureInfo.InvariantCulture);
         public static void SetString(string key, string value) => Data[key] = value ?? "";
-        public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) => Data.Remove(key);
-        public static void DeleteAll() => Data.Clear();
         public static void Save()
         {
             if (data == null) return;

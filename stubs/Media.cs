@@ -56,7 +56,6 @@ namespace UnityEngine
     {
         public float length;
         internal readonly List<AnimationEvent> eventList = new List<AnimationEvent>();
-        public AnimationEvent[] events => eventList.ToArray();
         public void AddEvent(AnimationEvent evt) => eventList.Add(evt);
     }
 

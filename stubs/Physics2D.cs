@@ -8,7 +8,6 @@ namespace UnityEngine
     public class PhysicsMaterial2D : Object
     {
         public float bounciness;
-        public float friction = 0.4f;
         public PhysicsMaterial2D() { name = "PhysicsMaterial2D"; }
     }
 

@@ -34,7 +34,7 @@ namespace UnityEngine.UI
 
     public struct SpriteState
     {
-        public Sprite highlightedSprite, pressedSprite, selectedSprite, disabledSprite;
+        public Sprite pressedSprite, disabledSprite;
     }
 
     public class Selectable : MonoBehaviour
@@ -77,7 +77,6 @@ namespace UnityEngine.EventSystems
         public static EventSystem current { get; set; } = new EventSystem();
         public bool pointerOverUI;
         public bool IsPointerOverGameObject(int pointerId) => pointerOverUI;
-        public bool IsPointerOverGameObject() => pointerOverUI;
     }
 
     public class PointerEventData
