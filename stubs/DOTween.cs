@@ -267,9 +267,7 @@ namespace DG.Tweening
         }
         public static T SetId<T>(this T t, object id) where T : Tween { if (t != null) t.id = id; return t; }
         public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onStart = action; return t; }
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onComplete = action; return t; }
         public static Sequence Append(this Sequence s, Tween t) { return s.Add(t, false); }
-        public static Sequence Join(this Sequence s, Tween t) { return s.Add(t, true); }
         public static Sequence AppendInterval(this Sequence s, float interval) { return s.Add(Sequence.MakeInterval(interval), false); }
         public static Sequence AppendCallback(this Sequence s, TweenCallback callback) { return s.Add(Sequence.MakeCallback(callback), false); }
     }
