@@ -32,8 +32,8 @@ public class GameSpriteManager {
 
     public Sprite GetSprite(string name)
     {
-        // Unknown names yield null instead of throwing.
-        if(gameSprites.nameSpriteDir.ContainsKey(name))
+        // Unknown names, or no loaded set, yield null instead of throwing.
+        if(gameSprites && gameSprites.nameSpriteDir.ContainsKey(name))
         {
             return gameSprites.nameSpriteDir[name];
         }

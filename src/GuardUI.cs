@@ -57,10 +57,10 @@ public class GuardUI : MonoBehaviour {
             DiamondManager.Instance.SubDiamond(price);
 
             ShapeManager.Instance.DestroyLineShape();
+            SBTJManager.Instance.SBTJ("others", "diamonds_change", 2, 1, 1);
         }
         UIManager.Instance.HideGuardUI();
         SBTJManager.Instance.SBTJ("event_click", "bomb_click", 0, 0, 0);
-        SBTJManager.Instance.SBTJ("others", "diamonds_change", 2, 1, 1);
     }
 
     public void OnSpeedBtnClick()

@@ -314,7 +314,7 @@ public class ShapeManager : MonoBehaviour
                         // Coins land only left of x = -100 or right of x = 100, never in the
                         // central band.
                         if (Math.Probably(50)) x = Math.Random(Controller.Instance.GetBoundsMin().x + shapeWidth / 2 + shapeSpaceX / 2, -100);
-                        else x = Math.Random(100, Controller.Instance.GetBoundsMax().x - shapeWidth / 2 + shapeSpaceX / 2);
+                        else x = Math.Random(100, Controller.Instance.GetBoundsMax().x - shapeWidth / 2 - shapeSpaceX / 2);
                     }
 
                     spacing_judge = true;
@@ -337,7 +337,7 @@ public class ShapeManager : MonoBehaviour
 
                                 // Rejects a spot in the same column within two shape heights above
                                 // or below a live shape.
-                                if (x > shape.GetPositionX() - shapeWidth / 2 - shapeSpaceY / 2 &&
+                                if (x > shape.GetPositionX() - shapeWidth / 2 - shapeSpaceX / 2 &&
                                     x < shape.GetPositionX() + shapeWidth / 2 + shapeSpaceX / 2 &&
                                     y < shape.GetPositionY() + shapeHeight * 2 &&
                                     y > shape.GetPositionY() - shapeHeight * 2)

@@ -84,7 +84,7 @@ public class ShopUI : MonoBehaviour
                 {
                     StoreManager.Instance.SetUsedBall(ballInfo.id);
                     
-                    selectBox.SetActive(false);
+                    if (selectBox) selectBox.SetActive(false);
 
                     selectBox = newBallObj.transform.Find("BallSelectImg").gameObject;
                     selectBox.SetActive(true);
@@ -108,7 +108,7 @@ public class ShopUI : MonoBehaviour
 
                         StoreManager.Instance.SetUsedBall(ballInfo.id);
 
-                        selectBox.SetActive(false);
+                        if (selectBox) selectBox.SetActive(false);
 
                         selectBox = newBallObj.transform.Find("BallSelectImg").gameObject;
                         selectBox.SetActive(true);

@@ -155,8 +155,8 @@ public class StoreManager : MonoBehaviour {
         ownInitBallCounter = PlayerPrefs.GetInt("initballcounter_save_key", 1);
 
         string data = PlayerPrefs.GetString ("own_ball_save_key", string.Empty);
-		// SetData appends rather than replacing, so calling ReadData again duplicates the owned
-		// list.
+		// SetData appends, so the owned list is cleared first.
+		ownBalls.Clear();
 		SetData (data);
 
 		//没有拥有的球，要生成一个初始球
