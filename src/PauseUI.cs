@@ -255,7 +255,7 @@ public class PauseUI : MonoBehaviour
         UIManager.Instance.PlayBtnClickSound();
         SoundManager.Instance.ChangeVibratorState(1);
 
-        SBTJManager.Instance.SBTJ("event_click", "vibrate_click", 1);
+        SBTJManager.Instance.SBTJ("event_click", "vibrate_click", 2);
     }
 
     public void OnVibratorOffBtnClick()
@@ -263,6 +263,6 @@ public class PauseUI : MonoBehaviour
         UIManager.Instance.PlayBtnClickSound();
         SoundManager.Instance.ChangeVibratorState(0);
 
-        SBTJManager.Instance.SBTJ("event_click", "vibrate_click", 1);
+        SBTJManager.Instance.SBTJ("event_click", "vibrate_click", 2);
     }
 }
