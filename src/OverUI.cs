@@ -228,12 +228,12 @@ public class OverUI : MonoBehaviour
     public void OnMusicOnBtnClick()
     {
         UIManager.Instance.PlayBtnClickSound();
-        SoundManager.Instance.ChangeSoundState(1);
+        SoundManager.Instance.ChangeSoundState(SoundManager.SOUND_OFF);
     }
     public void OnMusicOffBtnClick()
     {
         UIManager.Instance.PlayBtnClickSound();
-        SoundManager.Instance.ChangeSoundState(0);
+        SoundManager.Instance.ChangeSoundState(SoundManager.SOUND_ON);
     }
     /// <summary>
     /// 显示商店面板

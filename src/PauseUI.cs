@@ -199,7 +199,7 @@ public class PauseUI : MonoBehaviour
     public void OnMusicOnBtnClick()
     {
         UIManager.Instance.PlayBtnClickSound();
-        SoundManager.Instance.ChangeSoundState(1);
+        SoundManager.Instance.ChangeSoundState(SoundManager.SOUND_OFF);
 
         SBTJManager.Instance.SBTJ("event_click", "sound_click", 2);
     }
@@ -207,7 +207,7 @@ public class PauseUI : MonoBehaviour
     public void OnMusicOffBtnClick()
     {
         UIManager.Instance.PlayBtnClickSound();
-        SoundManager.Instance.ChangeSoundState(0);
+        SoundManager.Instance.ChangeSoundState(SoundManager.SOUND_ON);
 
         SBTJManager.Instance.SBTJ("event_click", "sound_click", 2);
     }
@@ -253,7 +253,7 @@ public class PauseUI : MonoBehaviour
     public void OnVibratorOnBtnClick()
     {
         UIManager.Instance.PlayBtnClickSound();
-        SoundManager.Instance.ChangeVibratorState(1);
+        SoundManager.Instance.ChangeVibratorState(SoundManager.VIBRATOR_OFF);
 
         SBTJManager.Instance.SBTJ("event_click", "vibrate_click", 2);
     }
@@ -261,7 +261,7 @@ public class PauseUI : MonoBehaviour
     public void OnVibratorOffBtnClick()
     {
         UIManager.Instance.PlayBtnClickSound();
-        SoundManager.Instance.ChangeVibratorState(0);
+        SoundManager.Instance.ChangeVibratorState(SoundManager.VIBRATOR_ON);
 
         SBTJManager.Instance.SBTJ("event_click", "vibrate_click", 2);
     }

@@ -135,13 +135,13 @@ public class Shape : Entity
             // Once the shake finishes, the environment's x and z are put back to 0 and -10.
             Controller.Instance.environment.Sequence(Controller.Instance.environment.Shake(0.2d, 30d, 100d, 100d, true), Controller.Instance.environment.Finish(delegate { Controller.Instance.environment.SetPositionX(0d); Controller.Instance.environment.SetPositionZ(-10d); }));
             if(audio == true) SoundManager.Instance.Play (SoundManager.Instance.hitShapeSound.clip, 1f);
-            SDKManager.Instance.U2M_Vibrator(1);
+            SDKManager.Instance.U2M_Vibrator(SDKManager.VIBRATOR_HEAVY);
         }
         else
         {
             UpdateState ();
             if(audio == true) SoundManager.Instance.PlaySound (SoundManager.Instance.destroyShapeSound, true);
-            SDKManager.Instance.U2M_Vibrator(0);
+            SDKManager.Instance.U2M_Vibrator(SDKManager.VIBRATOR_LIGHT);
         }
     }
 

@@ -110,9 +110,9 @@ public class SoundManager : MonoBehaviour
 
 	public void ReadData()
 	{
-		// Missing keys read as 0, so sound and vibration start on.
-		soundState = PlayerPrefs.GetInt("sound_state_save_key", 0);
-		vibratorState = PlayerPrefs.GetInt("vibrator_state_save_key", 0);
+		// Missing keys start sound and vibration on.
+		soundState = PlayerPrefs.GetInt("sound_state_save_key", SOUND_ON);
+		vibratorState = PlayerPrefs.GetInt("vibrator_state_save_key", VIBRATOR_ON);
 	}
 
 	public bool IsSoundOn()

@@ -170,7 +170,7 @@ public class StartUI : MonoBehaviour
     public void OnMusicOnBtnClick()
     {
         UIManager.Instance.PlayBtnClickSound();
-        SoundManager.Instance.ChangeSoundState(1);
+        SoundManager.Instance.ChangeSoundState(SoundManager.SOUND_OFF);
 
         // The last argument marks the start screen as the source; other screens send other numbers
         // for the same event.
@@ -180,7 +180,7 @@ public class StartUI : MonoBehaviour
     public void OnMusicOffBtnClick()
     {
         UIManager.Instance.PlayBtnClickSound();
-        SoundManager.Instance.ChangeSoundState(0);
+        SoundManager.Instance.ChangeSoundState(SoundManager.SOUND_ON);
 
         SBTJManager.Instance.SBTJ("event_click", "sound_click", 1);
     }
