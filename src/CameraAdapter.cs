@@ -57,9 +57,9 @@ public class CameraAdapter : MonoBehaviour {
     // 获取相机边界
     //
     public Bounds GetCameraBounds(){
-		float screenAspect = (float)Screen.width / (float)Screen.height;
+		float screenAspect = (float)Screen.width / Screen.height;
 
-		float cameraHeight = Camera.main.gameObject.GetComponent<Camera>().orthographicSize * 2;
+		float cameraHeight = Camera.main.orthographicSize * 2;
 
 		// Centred at the origin, so this only matches the view when the camera sits there.
 		Bounds bounds = new Bounds(

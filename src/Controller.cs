@@ -362,9 +362,9 @@ public class Controller : MonoBehaviour
     public virtual Bounds GetCameraBounds()
     {
         // 视口宽高比
-        float cameraAspect = (float)Screen.width / (float)Screen.height;
+        float cameraAspect = (float)Screen.width / Screen.height;
         // 相机视口是经过摄像机中点的水平线, 镜头直径
-        float cameraSize = Camera.main.GetComponent<Camera>().orthographicSize * 2f;
+        float cameraSize = Camera.main.orthographicSize * 2f;
 
         // Bounds are centred on the origin, not on the camera position. Example: orthographic size
         // 640 on a 720x1280 screen gives height 1280 and width 720.

@@ -35,7 +35,6 @@ public class DailyTaskUI : MonoBehaviour {
         // Height is one cell plus spacing per task, e.g. 6 tasks of 100 + 10 give 660; an empty
         // list gives zero height.
         float offset = grid.cellSize.y + grid.spacing.y;
-        int colCount = grid.constraintCount;
         float h =  taskList.Count * offset; 
         scrollGrid.GetComponent<RectTransform>().sizeDelta = new Vector2(scrollGrid.GetComponent<RectTransform>().sizeDelta.x, h);
         
@@ -48,13 +47,13 @@ public class DailyTaskUI : MonoBehaviour {
 			// Alternates two backgrounds for striped rows.
 			if (i % 2 == 0) 
 			{
-				child.bg01.gameObject.SetActive(true);
-				child.bg02.gameObject.SetActive(false);
+				child.bg01.SetActive(true);
+				child.bg02.SetActive(false);
 			} 
 			else 
 			{
-				child.bg01.gameObject.SetActive(false);
-				child.bg02.gameObject.SetActive(true);
+				child.bg01.SetActive(false);
+				child.bg02.SetActive(true);
 			}
             if (dt.taskState == Task_State.TASK_ST_REWARDED)
             {
@@ -63,8 +62,8 @@ public class DailyTaskUI : MonoBehaviour {
             }
             else
             {
-				child.getBtn.gameObject.gameObject.SetActive(true);
-				child.gotImg.gameObject.SetActive(false);
+				child.getBtn.gameObject.SetActive(true);
+				child.gotImg.SetActive(false);
                 // Only a completed but unclaimed task can be claimed; other states show a disabled
                 // button.
                 if (dt.taskState != Task_State.TASK_ST_COMPLETE)

@@ -150,8 +150,6 @@ public class GameController : Entity
         return results.Count > 0;
     }
 
-    private static TweenCallback ao;
-
     public void FinishTouched()
     {
         // 释放球后就隐藏掉射线UI

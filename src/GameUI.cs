@@ -131,11 +131,11 @@ public class GameUI : MonoBehaviour
 			// The speed-up button is hidden while the ball runs at any scale other than 1.
 			if (BallManager.Instance.GetBallTimeScale (StoreManager.Instance.UsedBallId) != 1.0f) 
 			{
-				speedUpBtn.gameObject.SetActive (false);
+				speedUpBtn.SetActive (false);
 			} 
 			else 
 			{
-				speedUpBtn.gameObject.SetActive (true);
+				speedUpBtn.SetActive (true);
 				// speedUpBtnTime of -1 means locked; otherwise the button unlocks once the current
 				// stamp reaches that time.
 				if (UIManager.Instance.speedUpBtnTime != -1 && (TimeUtils.GetTimeStamp() - UIManager.Instance.speedUpBtnTime) >= 0)

@@ -146,13 +146,9 @@ public class SDKManager : MonoBehaviour
 		
 	public string U2M_GetLanguage()
 	{
-		string language = "EN";
-    
 		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-		language = jo.Call<string>("getLanguage");
-
-		return language.ToUpper();
+		return jo.Call<string>("getLanguage").ToUpper();
 	}
 
 	public void U2M_Vibrator(int vibratorMode)
@@ -173,12 +169,9 @@ public class SDKManager : MonoBehaviour
 		
 	public bool U2M_IsInstallRewardMode()
 	{
-		bool isInsMode = false;
 		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-		isInsMode = jo.Call<bool>("isVideoInstallRewardMode");
-  
-		return isInsMode;
+		return jo.Call<bool>("isVideoInstallRewardMode");
 	}
     
 

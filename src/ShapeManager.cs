@@ -354,24 +354,19 @@ public class ShapeManager : MonoBehaviour
                     switch (shape_type)
                     {
                         case Shape_Type.BONUSBALL:
-                            ShapeBonusBall shapeBonusBall = (ShapeBonusBall)shapeBonusBallPool.Create();
-                            shapeBonusBall.SetPosition(x, y);
+                            shapeBonusBallPool.Create().SetPosition(x, y);
                             break;
                         case Shape_Type.TRIANGLE:
-                            ShapeTriangle shapeTriangle = (ShapeTriangle)shapeTrianglePool.Create();
-                            shapeTriangle.SetPosition(x, y);
+                            shapeTrianglePool.Create().SetPosition(x, y);
                             break;
                         case Shape_Type.SQUARE:
-                            ShapeSquare shapeSquare = (ShapeSquare)shapeSquarePool.Create();
-                            shapeSquare.SetPosition(x, y);
+                            shapeSquarePool.Create().SetPosition(x, y);
                             break;
                         case Shape_Type.CIRCLE:
-                            ShapeCircle shapeCircle = (ShapeCircle)shapeCirclePool.Create();
-                            shapeCircle.SetPosition(x, y);
+                            shapeCirclePool.Create().SetPosition(x, y);
                             break;
                         case Shape_Type.COIN:
-                            ShapeCoin shapeCoin = (ShapeCoin)shapeCoinPool.Create();
-                            shapeCoin.SetPosition(x, y);
+                            shapeCoinPool.Create().SetPosition(x, y);
                             break;
                     }
                 }
@@ -504,10 +499,6 @@ public class ShapeManager : MonoBehaviour
 
         GameController.Instance.SetEnableController(false);
     }
-
-
-    static System.Action<GameDataManager.Element, int> ar;
-
 
 
     public void ShowDestroy(Vector2 position)

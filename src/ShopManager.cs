@@ -214,7 +214,7 @@ public class ShopManager : MonoBehaviour
             ballId = ballIdList[ballNum];
         }
 
-        return GetBallSpriteById((int)ballId);
+        return GetBallSpriteById(ballId);
     }
 
 
