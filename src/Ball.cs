@@ -21,7 +21,7 @@ public class Ball : Entity
     /// Multiplies the horizontal clamp: 1.5 after a screen-edge hit, and 1 after a ball, shape or
     /// coin hit.
     /// </summary>
-    protected float test = 1f;
+    protected float clampFactor = 1f;
 
     protected override void OnCreate()
     {
@@ -65,7 +65,7 @@ public class Ball : Entity
             if (GetGravityScale() > 0)
             {
                 SetVelocity(
-                    Math.Range(GetVelocityX(), -Controller.Instance.ballsVelocityMinX * (hits <= 0 ? 10 : 1) * test, Controller.Instance.ballsVelocityMaxX * (hits <= 0 ? 10 : 1) * test),
+                    Math.Range(GetVelocityX(), -Controller.Instance.ballsVelocityMinX * (hits <= 0 ? 10 : 1) * clampFactor, Controller.Instance.ballsVelocityMaxX * (hits <= 0 ? 10 : 1) * clampFactor),
                     GetVelocityY()
                 );
             }
@@ -78,7 +78,7 @@ public class Ball : Entity
 
         ++hits;
         ++hitsWithShapes;
-        test = 1f;
+        clampFactor = 1f;
 
         SetGravityScale(1);
 
@@ -101,7 +101,7 @@ public class Ball : Entity
         // Screen hits are left out of hitsWithShapes, so a ball that only touches walls still
         // leaves as free.
         ++hits;
-        test = 1.5f;
+        clampFactor = 1.5f;
 
         SetGravityScale(1);
     }
@@ -112,7 +112,7 @@ public class Ball : Entity
 
         ++hits;
         ++hitsWithShapes;
-        test = 1f;
+        clampFactor = 1f;
 
         SetGravityScale(1);
 
@@ -131,7 +131,7 @@ public class Ball : Entity
 
         ++hits;
         ++hitsWithShapes;
-        test = 1f;
+        clampFactor = 1f;
 
         SetGravityScale(1);
 
@@ -152,7 +152,7 @@ public class Ball : Entity
     {
         base.OnCollisionEnterWithPin(collision, pin);
 
-        // Pins change neither counter nor test.
+        // Pins change neither counter nor clampFactor.
         SetGravityScale(1);
 
         SoundManager.Instance.Play(SoundManager.Instance.btnClickSound.clip, 1f, 1f);

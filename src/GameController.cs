@@ -20,7 +20,7 @@ public class GameController : Entity
     [Space]
     public float offsetY = 96;
 
-    protected int tempCount;
+    protected int ballsLeft;
 
     private bool isEnableController;
     private Vector2 beganPosition;
@@ -169,12 +169,12 @@ public class GameController : Entity
 				Controller.Instance.ballsStartImpulseY * controlPosition.y * -1);
 
             // 球的数量
-            tempCount = BallManager.Instance.BallCounter;
+            ballsLeft = BallManager.Instance.BallCounter;
 			// The first ball is already flying, so the count drops by one before the display; with
 			// 5 balls the text shows x4 and four more balls follow.
-			if ((--tempCount) > 0)
+			if ((--ballsLeft) > 0)
 			{
-				BallManager.Instance.ballsText.SetText("x" + tempCount);
+				BallManager.Instance.ballsText.SetText("x" + ballsLeft);
 
 				// Each loop waits 0.1 s, spawns a ball that grows in 0.3 s, then waits 0.3 s;
 				// BallCounter - 1 loops add the remaining balls.
@@ -186,12 +186,12 @@ public class GameController : Entity
 					ball.SetGravityScale(0);
 					ball.Sequence(ball.Scale(0.3f, 1), ball.Finish(() =>
 					{
-						// tempCount is shared by every spawned ball, so each finished grow step
+						// ballsLeft is shared by every spawned ball, so each finished grow step
 						// takes one off; the last one fades the counter text instead of updating
 						// it.
-						if ((--tempCount) > 0)
+						if ((--ballsLeft) > 0)
 						{
-							BallManager.Instance.ballsText.SetText("x" + tempCount);
+							BallManager.Instance.ballsText.SetText("x" + ballsLeft);
 						}
 						else
 						{

@@ -212,8 +212,8 @@ public class GameUI : MonoBehaviour
 			return;
 		}
         UIManager.Instance.PlayBtnClickSound();
-        int sped = 5;
-        if (DiamondManager.Instance.DiamondAmont < sped)
+        int speedPrice = 5;
+        if (DiamondManager.Instance.DiamondAmont < speedPrice)
         {
             UIManager.Instance.ShowTipUI(MultiLaguageString.tip_lack_of_diamonds);
             SBTJManager.Instance.SBTJ("event_click", "speedup_click", 2, 0, 0);
@@ -223,7 +223,7 @@ public class GameUI : MonoBehaviour
         // Boost is applied before the charge; the price check above keeps the balance from going
         // negative.
         ShapeManager.Instance.ChangeTimeScale(1.6f);
-        DiamondManager.Instance.SubDiamond(sped);
+        DiamondManager.Instance.SubDiamond(speedPrice);
 
         if (speedUpBtn)
         {

@@ -68,15 +68,15 @@ public class GuardUI : MonoBehaviour {
         UIManager.Instance.PlayBtnClickSound();
         // Closed before the price check, so the dialog goes away even when the player cannot pay.
         UIManager.Instance.HideGuardUI();
-        int sped = 5;
-        if (DiamondManager.Instance.DiamondAmont < sped)
+        int speedPrice = 5;
+        if (DiamondManager.Instance.DiamondAmont < speedPrice)
         {
             UIManager.Instance.ShowTipUI(MultiLaguageString.tip_lack_of_diamonds);
             SBTJManager.Instance.SBTJ("event_click", "speedup_click", 2, 0, 0);
             return;
         }
 
-        DiamondManager.Instance.SubDiamond(sped);
+        DiamondManager.Instance.SubDiamond(speedPrice);
         ShapeManager.Instance.ChangeTimeScale(1.6f);
         // Makes the game screen's speed button reflect the boost just bought.
         UIManager.Instance.GameUIUpdateSpeedBtn();

@@ -113,14 +113,14 @@ public class NewShopUI : MonoBehaviour
         
         // The grid's content height is set by hand so the scroll area fits every skin cell. The
         // layout needs a non-zero constraintCount, because it is used as a divisor.
-        GridLayoutGroup ggl = scrollGrid.GetComponent<GridLayoutGroup>();
-        float oneballH = (ggl.cellSize.y + ggl.spacing.y);
-        int columns = ggl.constraintCount;
+        GridLayoutGroup grid = scrollGrid.GetComponent<GridLayoutGroup>();
+        float oneballH = (grid.cellSize.y + grid.spacing.y);
+        int columns = grid.constraintCount;
         int num = ShopManager.Instance.useMoneyBalls.Length + ShopManager.Instance.useDiamondBalls.Length;
         // This is the ceiling of num / columns. For example, 10 skins in 3 columns gives 4 rows.
         int rows = num % columns == 0 ? num / columns : num / columns + 1;
-        float H = rows * oneballH;
-        scrollGrid.GetComponent<RectTransform>().sizeDelta = new Vector2(scrollGrid.GetComponent<RectTransform>().sizeDelta.x, H);
+        float height = rows * oneballH;
+        scrollGrid.GetComponent<RectTransform>().sizeDelta = new Vector2(scrollGrid.GetComponent<RectTransform>().sizeDelta.x, height);
 
         for (int i = 0; i < ShopManager.Instance.useMoneyBalls.Length; i++)
         {

@@ -10,7 +10,7 @@ public class Shape : Entity
     /// Set once the warning effect starts so it starts only once; OnCreate clears it for a reused
     /// shape.
     /// </summary>
-    protected bool TEMP = false;
+    protected bool isWarning = false;
 
     protected ShapeText text;
 
@@ -38,13 +38,13 @@ public class Shape : Entity
                     Controller.Instance.OnGameOver();
                 }
             }
-            if (!TEMP)
+            if (!isWarning)
             {
                 // The warning zone starts 142 units below the game-over height. Example:
                 // finishPositionY 1000 warns above 828 and ends the round at 970.
                 if (transform.position.y > Controller.Instance.finishPositionY - 142 - 30)
                 {
-                    TEMP = true;
+                    isWarning = true;
                     // A colour flash and a triple shake both loop forever; the name check skips
                     // starting them again if the flash is already running.
                     if (GetTween("tween.action") == null)
@@ -156,7 +156,7 @@ public class Shape : Entity
         OnCreateText();
         SetScale (1);
         SetParent (Controller.Instance.environment);
-        TEMP = false;
+        isWarning = false;
     }
 
     protected virtual void OnCreateText()
@@ -199,10 +199,10 @@ public class Shape : Entity
         // Every three values the hue steps 20 degrees, up to 320; within a step saturation goes
         // 100, 140, 180. Example: value 7 gives hue 40/359 and saturation 100/255. Value 0 gives
         // saturation 60.
-        int upDown = (value - 1) / 3;
-        int inDown = (value - 1) % 3;
-        float hue = (20 * upDown) >= 320 ? 320 :  (20 * upDown);
-        float saturation = (100 + inDown * 40) >= 180 ? 180 : (100 + inDown * 40);
+        int hueStep = (value - 1) / 3;
+        int saturationStep = (value - 1) % 3;
+        float hue = (20 * hueStep) >= 320 ? 320 :  (20 * hueStep);
+        float saturation = (100 + saturationStep * 40) >= 180 ? 180 : (100 + saturationStep * 40);
         hue = hue / 359;
         saturation = saturation / 255;
         float brightness = 1;
